@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using StandIn;
+using Xunit;
+using ZenteNor.Classes;
+
+namespace ZenteNor.Tests
+{
+    /// <summary>
+    /// The web-site and upload-service stand-in on the port that App.config names, with the
+    /// account stored there, and the log files in a folder of their own.
+    /// </summary>
+    public class ProgramFixture : IDisposable
+    {
+        public const string User = "diag";
+        public const string Password = "upload-pass";
+
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "diagtool-tests-" + Guid.NewGuid().ToString("N"));
+        public readonly WebSite Site;
+
+        public ProgramFixture()
+        {
+            Directory.CreateDirectory(Folder);
+            GeneralFunctions.Filename = Path.Combine(Folder, "test.log");
+            GeneralFunctions.FilenamePingTest = Path.Combine(Folder, "pingtest.log");
+            Site = new WebSite(8765, User, Password, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "site"), Path.Combine(Folder, "incidents"));
+            Site.Start();
+        }
+
+        public string IncidentFolder
+        {
+            get { return Path.Combine(Folder, "incidents"); }
+        }
+
+        public void Dispose()
+        {
+            Site.Dispose();
+            Directory.Delete(Folder, true);
+        }
+    }
+
+    [CollectionDefinition("Program")]
+    public class ProgramCollection : ICollectionFixture<ProgramFixture>
+    {
+    }
+}
