@@ -111,7 +111,8 @@ namespace ZenteNor.Classes
                 var response = (HttpWebResponse)request.GetResponse();
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
-                    response.GetResponseStream();
+                    var stream = response.GetResponseStream();
+                    ConfigurationValuesXml.Load(stream);
                     success = true;
                 }
             }
