@@ -80,7 +80,7 @@ namespace StandIn
                 {
                     return; // closed
                 }
-                ThreadPool.QueueUserWorkItem(_ => Handle(context));
+                new Thread(() => Handle(context)) { IsBackground = true }.Start();
             }
         }
 
@@ -124,6 +124,7 @@ namespace StandIn
             var expected = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(User + ":" + Password));
             if (context.Request.Headers["Authorization"] != expected)
             {
+                context.Request.InputStream.CopyTo(Stream.Null); // read, so the connection can be used again
                 context.Response.StatusCode = 401;
                 context.Response.AddHeader("WWW-Authenticate", "Basic realm=\"Service1\"");
                 return;
