@@ -21,14 +21,13 @@ namespace ZenteNor.Tests
             var pingTool = Ui.Form<PingTool>();
             Ui.Click(pingTool, "btnStartStop");
 
-            var list = Ui.Control<ListView>(pingTool, "lstPingResults");
-            var row = Ui.Until(() => Ui.On(list, () => list.Items.Cast<ListViewItem>().Select(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray()).FirstOrDefault(r => r[1] != "-" && r[3] != "-")), "a paired row");
+            var row = Ui.Until(() => Ui.Rows(pingTool, "lstPingResults").FirstOrDefault(r => r[1] != "-" && r[3] != "-"), "a paired row");
             Assert.Equal("127.0.0.1", row[1]);
             Assert.Equal("127.0.0.1", row[3]);
 
             Ui.Click(pingTool, "btnStartStop");
             Assert.Equal(Properties.Resources.PingTestsFormCreateIncidentPopup, Ui.ExitPingForm(pingTool));
-            Assert.True(program.Join(10000));
+            Assert.True(program.WaitOne(10000));
 
             Assert.Contains(File.ReadAllLines(GeneralFunctions.FilenamePingTest), l => l.EndsWith(string.Join(";", row.Skip(1))) && l.StartsWith(row[0]));
         }

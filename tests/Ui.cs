@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -12,29 +13,64 @@ namespace ZenteNor.Tests
     /// </summary>
     static class Ui
     {
+        // Mono's WinForms sends every callback posted to a synchronization context to the first
+        // thread that used one, so all the windows of all the tests run on this one thread.
+        private static readonly BlockingCollection<Action> Work = new BlockingCollection<Action>();
+
+        static Ui()
+        {
+            var thread = new Thread(() =>
+            {
+                foreach (var action in Work.GetConsumingEnumerable())
+                    action();
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+        }
+
         /// <summary>
-        /// Runs Program.Main on a thread of its own, as the user's start does.
+        /// Runs Program.Main as the user's start does; the handle is set when it returns.
         /// </summary>
-        public static Thread StartProgram()
+        public static WaitHandle StartProgram()
         {
             var main = typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             return Run(() => main.Invoke(null, new object[] { new string[0] }));
         }
 
         /// <summary>
-        /// Shows a form on a thread of its own with its own message loop.
+        /// Shows a form with a message loop of its own; the handle is set when it closes.
         /// </summary>
-        public static Thread Show(Func<Form> create)
+        public static WaitHandle Show(Func<Form> create)
         {
             return Run(() => Application.Run(create()));
         }
 
-        private static Thread Run(Action action)
+        /// <summary>
+        /// Calls the program's code on the windows' thread and waits for its result.
+        /// </summary>
+        public static T Call<T>(Func<T> func)
         {
-            var thread = new Thread(() => action()) { IsBackground = true };
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            return thread;
+            var result = default(T);
+            Run(() => result = func()).WaitOne();
+            return result;
+        }
+
+        private static WaitHandle Run(Action action)
+        {
+            var done = new ManualResetEvent(false);
+            Work.Add(() =>
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(ex);
+                }
+                done.Set();
+            });
+            return done;
         }
 
         public static T Until<T>(Func<T> find, string what, int seconds = 30)
@@ -72,13 +108,36 @@ namespace ZenteNor.Tests
             return (TResult)control.Invoke(func);
         }
 
+        public static string Text(Control form, string name)
+        {
+            var control = Control<Control>(form, name);
+            return On(control, () => control.Text);
+        }
+
+        public static void SetText(Control form, string name, string text)
+        {
+            var control = Control<Control>(form, name);
+            On(control, () => control.Text = text);
+        }
+
         /// <summary>
-        /// Clicks without waiting, since a click may open a modal window.
+        /// The cells of a list view's rows.
+        /// </summary>
+        public static string[][] Rows(Control form, string name)
+        {
+            var list = Control<ListView>(form, name);
+            return On(list, () => list.Items.Cast<ListViewItem>().Select(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray()).ToArray());
+        }
+
+        /// <summary>
+        /// Clicks once the control is enabled, without waiting, since a click may open a modal window.
         /// </summary>
         public static void Click(Control form, string buttonName)
         {
-            var button = Control<Button>(form, buttonName);
-            form.BeginInvoke(new MethodInvoker(button.PerformClick));
+            var control = Control<Control>(form, buttonName);
+            Until(() => On(control, () => control.Enabled), buttonName + " to be enabled");
+            var radio = control as RadioButton;
+            form.BeginInvoke(radio != null ? radio.PerformClick : new MethodInvoker(((Button)control).PerformClick));
         }
 
         /// <summary>
@@ -102,7 +161,7 @@ namespace ZenteNor.Tests
         {
             var box = Until(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible), "a message box");
             var text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
-            var button = Until(() => On(box, () => box.Controls.OfType<Button>().Where(b => buttonTexts.Contains(b.Text.Replace("&", ""))).OrderBy(b => Array.IndexOf(buttonTexts, b.Text.Replace("&", ""))).FirstOrDefault()), "a button " + string.Join(" or ", buttonTexts));
+            var button = Until(() => On(box, () => box.Controls.OfType<Button>().Where(b => buttonTexts.Contains(b.Text.Replace("&", ""))).OrderBy(b => Array.IndexOf(buttonTexts, b.Text.Replace("&", ""))).FirstOrDefault()), "a button " + string.Join(" or ", buttonTexts) + " in the box " + text);
             box.BeginInvoke(new MethodInvoker(button.PerformClick));
             Until(() => box.IsDisposed || !On(box, () => box.Visible), "the message box to close");
             return text;
