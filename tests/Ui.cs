@@ -130,6 +130,15 @@ namespace ZenteNor.Tests
         }
 
         /// <summary>
+        /// Selects a row without waiting, since its selection may open a modal window.
+        /// </summary>
+        public static void Select(Control form, string listName, int index)
+        {
+            var list = Control<ListView>(form, listName);
+            form.BeginInvoke(new MethodInvoker(() => list.Items[index].Selected = true));
+        }
+
+        /// <summary>
         /// Clicks once the control is enabled, without waiting, since a click may open a modal window.
         /// </summary>
         public static void Click(Control form, string buttonName)
