@@ -1,8 +1,11 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using ZenteNor.Classes;
+using ZenteNor.FormsCitrix;
 using ZenteNor.FormsGeneral;
+using ZenteNor.Properties;
 
 namespace ZenteNor
 {
@@ -56,6 +59,116 @@ namespace ZenteNor
             {
                 Application.Run(new PingTool());
             }
+            else
+            {
+                RunCitrixDiagnostics();
+            }
+        }
+
+        /// <summary>
+        /// The Citrix diagnostics that follow the Welcome screen's Next.
+        /// </summary>
+        private static void RunCitrixDiagnostics()
+        {
+            ChecksForCitrix = true;
+            foreach (var pair in OSDiagnostics.GetOsInformation())
+            {
+                GeneralFunctions.WriteToLogFile(string.Format("{0}: {1}", pair.Key, pair.Value), true);
+            }
+            CheckConnection();
+            CheckCitrixClient();
+            CheckLegacyClients();
+            Application.Run(new PingTests());
+            Application.Run(new PrinterForm());
+            OfferFollowUps();
+        }
+
+        /// <summary>
+        /// Checks the service's own site, the second of the HTTP ping URLs.
+        /// </summary>
+        private static void CheckConnection()
+        {
+            var site = new Uri(ConfigurationHelper.GetConfigValue("HttpPingTestsUrls").Split(';')[1]);
+            GeneralFunctions.WriteToLogFile(string.Format("{0} resolvable: {1}", site.Host, ConnectionDiagnostics.UrlResolvable(site.Host)), true);
+            GeneralFunctions.WriteToLogFile(string.Format("Port {0} of {1} open: {2}", site.Port, site.Host, ConnectionDiagnostics.IsSpecificPortOpen(site.Host, site.Port)), true);
+        }
+
+        internal static void CheckCitrixClient()
+        {
+            if (!CitrixDiagnostics.CheckIfCitrixIsInstalled())
+            {
+                GeneralFunctions.WriteToLogFile("No Citrix client is installed", true);
+                return;
+            }
+
+            var info = GeneralFunctions.Info;
+            var installed = new Version(info.FileMajorPart, info.FileMinorPart, info.FileBuildPart, info.FilePrivatePart);
+            var supported = CitrixDiagnostics.GetSupportedCitrixClientVersion();
+            var comparison = installed.CompareTo(supported);
+            GeneralFunctions.WriteToLogFile(string.Format("Citrix client {0} is {1} the supported version {2}", installed,
+                                                          comparison < 0 ? "older than" : comparison == 0 ? "equal to" : "newer than", supported), true);
+
+            var association = CitrixDiagnostics.IcaClientAssociationInRegistry();
+            var client = CitrixDiagnostics.CitrixClientVersionInRegister();
+            GeneralFunctions.WriteToLogFile(string.Format(".ica files open with {0}, the client is {1}", association, client), true);
+            if (association != client && Ask(string.Format(".ica files do not open with the Citrix client {0}. Do you want to repair this?", client)))
+            {
+                GeneralFunctions.WriteToLogFile(string.Format("Repaired the .ica association: {0}", CitrixDiagnostics.SetIcaClientVersionInRegister()), true);
+            }
+
+            var selectiveTrust = CitrixDiagnostics.CheckSelectiveTrust();
+            GeneralFunctions.WriteToLogFile(string.Format("Selective trust set: {0}", selectiveTrust), true);
+            if (!selectiveTrust && Ask("The selective trust settings of the Citrix client are not set. Do you want to repair them?"))
+            {
+                GeneralFunctions.WriteToLogFile(string.Format("Repaired the selective trust settings: {0}", CitrixDiagnostics.FixTheCitrixCst()), true);
+            }
+        }
+
+        internal static void CheckLegacyClients()
+        {
+            using (var uninstallKeys = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall"))
+            {
+                var legacyClients = CitrixDiagnostics.GetCitrixUninstallStrings(uninstallKeys, true);
+                if (legacyClients.Count == 0)
+                {
+                    legacyClients = CitrixDiagnostics.GetCitrixUninstallStrings(uninstallKeys, false);
+                }
+                foreach (var legacyClient in legacyClients)
+                {
+                    GeneralFunctions.WriteToLogFile(string.Format("Legacy client found: {0}", legacyClient.Key), true);
+                    if (Ask(string.Format("The old Citrix client {0} is installed. Do you want to uninstall it?", legacyClient.Key)))
+                    {
+                        GeneralFunctions.WriteToLogFile(string.Format("Uninstalled {0}: {1}", legacyClient.Key, GeneralFunctions.UninstallThisLegacyClient(legacyClient.Value)), true);
+                    }
+                }
+            }
+        }
+
+        private static void OfferFollowUps()
+        {
+            if (Ask("Do you want to save a report of the checks?"))
+            {
+                GeneralFunctions.SaveReport(Environment.MachineName, File.ReadAllText(GeneralFunctions.Filename));
+            }
+            if (Ask("Do you want to see the log file?"))
+            {
+                GeneralFunctions.ShowLogFile();
+            }
+            if (Ask("Do you want to start remote support?"))
+            {
+                GeneralFunctions.StartTeamViewer();
+            }
+            if (Ask("Do you want to update this tool?") && UpdateHelper.TryToDownloadUpdater())
+            {
+                GeneralFunctions.WriteToLogFile(string.Format("Updater started: {0}", UpdateHelper.ExecUpdater()), true);
+            }
+        }
+
+        private static bool Ask(string question)
+        {
+            var yes = MessageBox.Show(question, Resources.MainFormTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
+            GeneralFunctions.WriteToLogFile(string.Format("{0} {1}", question, yes ? "Yes" : "No"), true);
+            return yes;
         }
     }
 }
