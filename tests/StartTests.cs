@@ -1,8 +1,10 @@
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using ZenteNor.Classes;
+using ZenteNor.FormsCitrix;
 using ZenteNor.FormsGeneral;
 
 namespace ZenteNor.Tests
@@ -30,6 +32,42 @@ namespace ZenteNor.Tests
             Assert.True(program.WaitOne(10000));
 
             Assert.Contains(File.ReadAllLines(GeneralFunctions.FilenamePingTest), l => l.EndsWith(string.Join(";", row.Skip(1))) && l.StartsWith(row[0]));
+        }
+    
+        [Fact]
+        public void NextRunsTheCitrixDiagnosticsWithPingTestsThatStopAndResume()
+        {
+            Program.StartPingtoolOnly = false;
+            var program = Ui.StartProgram();
+            Ui.Click(Ui.Form<WelcomeForm>(), "btnNext");
+
+            var pingTests = Ui.Form<PingTests>();
+            Ui.Click(pingTests, "btnStartStop");
+            Ui.Until(() => Ui.Rows(pingTests, "lstGoogleResults").Length > 0 && Ui.Rows(pingTests, "lstSslproxyResults").Length > 0, "rows in both lists");
+            Ui.Until(() => Ui.On(pingTests, () => Ui.Control<ProgressBar>(pingTests, "progressBar1").Value > 0), "the countdown");
+            Ui.Click(pingTests, "btnStartStop");
+            Assert.Equal(Properties.Resources.PingTestsFormMsgStopTests, Ui.Answer("Yes"));
+            Ui.Until(() => Ui.Text(pingTests, "btnStartStop") == Properties.Resources.PingTestsFormResumeTests, "the resume button");
+
+            var rows = Ui.Rows(pingTests, "lstGoogleResults").Length;
+            Thread.Sleep(3000); // the stopped round ends first
+            Ui.Click(pingTests, "btnStartStop");
+            Ui.Until(() => Ui.Rows(pingTests, "lstGoogleResults").Length > rows + 1, "rows after resuming");
+            Ui.Click(pingTests, "btnStartStop");
+            Ui.Answer("Yes");
+            Ui.ExitPingForm(pingTests);
+
+            Ui.Click(Ui.Form<PrinterForm>(), "btnExit");
+            for (var question = 0; question < 4; question++)
+                Ui.Answer("No");
+            Assert.True(program.WaitOne(10000));
+
+            var log = File.ReadAllText(GeneralFunctions.Filename);
+            Assert.Contains("Name: Microsoft Windows 10 Pro", log);
+            Assert.Contains("127.0.0.1 resolvable: True", log);
+            Assert.Contains("Port 8765 of 127.0.0.1 open: True", log);
+            Assert.Contains("No Citrix client is installed", log);
+            Assert.Contains("Do you want to update this tool? No", log);
         }
     }
 }

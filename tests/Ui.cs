@@ -55,7 +55,10 @@ namespace ZenteNor.Tests
             return result;
         }
 
-        private static WaitHandle Run(Action action)
+        /// <summary>
+        /// Runs the program's code on the windows' thread; the handle is set when it returns.
+        /// </summary>
+        public static WaitHandle Run(Action action)
         {
             var done = new ManualResetEvent(false);
             Work.Add(() =>
