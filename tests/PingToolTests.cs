@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 using ZenteNor.Classes;
 using ZenteNor.Properties;
@@ -22,7 +23,7 @@ namespace ZenteNor.Tests
             var closed = Ui.Show(() => new PingTool());
             var pingTool = Ui.Form<PingTool>();
             Ui.Click(pingTool, "radHttpPing");
-            Ui.Until(() => Ui.Text(pingTool, "txtRemoteHost") == "http://127.0.0.1:8765/remote.html" && Ui.On(pingTool, () => Ui.Control<System.Windows.Forms.Button>(pingTool, "btnStartStop").Enabled), "HTTP mode");
+            Ui.Until(() => Ui.Text(pingTool, "txtRemoteHost") == "http://127.0.0.1:8765/remote.html" && Ui.On(pingTool, () => Ui.Control<Button>(pingTool, "btnStartStop").Enabled), "HTTP mode");
             Ui.Click(pingTool, "btnStartStop");
 
             var row = Ui.Until(() => Ui.Rows(pingTool, "lstPingResults").FirstOrDefault(r => r[1] != "-" && r[3] != "-"), "a paired row");
@@ -31,6 +32,27 @@ namespace ZenteNor.Tests
 
             Ui.Click(pingTool, "btnStartStop");
             Ui.ExitPingForm(pingTool);
+            Assert.True(closed.WaitOne(10000));
+        }
+
+        [Fact]
+        public void ChangedTargetsThatDoNotResolveKeepStartDisabled()
+        {
+            var closed = Ui.Show(() => new PingTool());
+            var pingTool = Ui.Form<PingTool>();
+            var start = Ui.Control<Button>(pingTool, "btnStartStop");
+            Ui.Click(pingTool, "btnChangeTargets");
+            Ui.Until(() => Ui.Text(pingTool, "btnChangeTargets") == Resources.PingTestsFormResolveTargetHostnames, "editable targets");
+            Ui.SetText(pingTool, "txtRemoteHost", "no-such-host.invalid");
+            Ui.Click(pingTool, "btnChangeTargets");
+            Assert.Equal(string.Format(Resources.PingTestsFormCannotResolveDNS, GeneralFunctions.FilenamePingTest), Ui.Answer("OK"));
+            Assert.False(Ui.On(start, () => start.Enabled));
+
+            Ui.SetText(pingTool, "txtRemoteHost", "localhost");
+            Ui.Click(pingTool, "btnChangeTargets");
+            Ui.Until(() => Ui.On(start, () => start.Enabled), "Start after the targets resolve");
+            Ui.Click(pingTool, "btnExit");
+            Ui.Answer("No");
             Assert.True(closed.WaitOne(10000));
         }
 

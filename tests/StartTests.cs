@@ -12,10 +12,13 @@ namespace ZenteNor.Tests
     [Collection("Program")]
     public class StartTests
     {
+        private static readonly string Updater = Path.Combine(Application.StartupPath, "DiagUpdater.exe");
+
         [Fact]
         public void StartPingToolOnlyPingsBothTargetsInPairedRows()
         {
             Program.StartPingtoolOnly = false;
+            File.WriteAllText(Updater, "an old updater");
             var program = Ui.StartProgram();
 
             var welcome = Ui.Form<WelcomeForm>();
@@ -31,6 +34,7 @@ namespace ZenteNor.Tests
             Assert.Equal(Properties.Resources.PingTestsFormCreateIncidentPopup, Ui.ExitPingForm(pingTool));
             Assert.True(program.WaitOne(10000));
 
+            Assert.False(File.Exists(Updater));
             Assert.Contains(File.ReadAllLines(GeneralFunctions.FilenamePingTest), l => l.EndsWith(string.Join(";", row.Skip(1))) && l.StartsWith(row[0]));
         }
     
@@ -58,16 +62,19 @@ namespace ZenteNor.Tests
             Ui.ExitPingForm(pingTests);
 
             Ui.Click(Ui.Form<PrinterForm>(), "btnExit");
-            for (var question = 0; question < 4; question++)
+            for (var question = 0; question < 3; question++)
                 Ui.Answer("No");
+            Assert.Equal("Do you want to update this tool?", Ui.Answer("Yes"));
             Assert.True(program.WaitOne(10000));
+
+            Assert.Equal(File.ReadAllBytes(Path.Combine("site", "downloads", "DiagUpdater.exe")), File.ReadAllBytes(Updater));
 
             var log = File.ReadAllText(GeneralFunctions.Filename);
             Assert.Contains("Name: Microsoft Windows 10 Pro", log);
             Assert.Contains("127.0.0.1 resolvable: True", log);
             Assert.Contains("Port 8765 of 127.0.0.1 open: True", log);
             Assert.Contains("No Citrix client is installed", log);
-            Assert.Contains("Do you want to update this tool? No", log);
+            Assert.Contains("Updater started: ", log);
         }
     }
 }
