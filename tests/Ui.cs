@@ -158,8 +158,8 @@ namespace ZenteNor.Tests
         /// </summary>
         public static string ExitPingForm(Form form)
         {
-            // Under Mono a second message box after "tests are still running" leaves the
-            // message loop running once the form is gone, so Exit is clicked only once.
+            // A stopped round of pings ends within a few seconds here; Exit before that is
+            // refused with "the tests are still running".
             Thread.Sleep(3000);
             Click(form, "btnExit");
             return Answer("No");
