@@ -13,14 +13,14 @@ using System.Xml.Linq;
 
 namespace System.Management
 {
+    /// <summary>
+    /// Every query goes to the one data folder, so the scope's path is not kept.
+    /// </summary>
     public class ManagementScope
     {
         public ManagementScope(string path)
         {
-            Path = path;
         }
-
-        public string Path { get; private set; }
     }
 
     public class SelectQuery
