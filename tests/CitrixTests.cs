@@ -88,6 +88,17 @@ namespace ZenteNor.Tests
         {
             Assert.True(IODiagnostics.IsWritable(Path.Combine(_fixture.Folder, "writable.txt")));
             Assert.False(IODiagnostics.IsWritable(Path.Combine(_fixture.Folder, "no such folder", "writable.txt")));
+
+            var log = Path.Combine(_fixture.Folder, "kept.log");
+            File.WriteAllText(log, "an earlier run\n");
+            Assert.True(IODiagnostics.IsWritable(log));
+            Assert.StartsWith("an earlier run\n", File.ReadAllText(log));
+        }
+
+        [Fact]
+        public void AnInstallerGivenSecondsToFinishIsWaitedFor()
+        {
+            Assert.True(new InstallationHelper { Filename = "sleep", Parameters = "1", WaitSeconds = 30 }.StartAnExe());
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
 using StandIn;
 using Xunit;
 using ZenteNor.Classes;
@@ -22,9 +21,6 @@ namespace ZenteNor.Tests
         public ProgramFixture()
         {
             Directory.CreateDirectory(Folder);
-            // Each start reads the settings and leaves that response open, which under Mono keeps
-            // its connection; the tests start the program many times in one process.
-            ServicePointManager.DefaultConnectionLimit = 20;
             GeneralFunctions.Filename = Path.Combine(Folder, "test.log");
             GeneralFunctions.FilenamePingTest = Path.Combine(Folder, "pingtest.log");
             Site = new WebSite(8765, User, Password, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "site"), Path.Combine(Folder, "incidents"));

@@ -152,7 +152,10 @@ namespace ZenteNor.Classes
         {
             foreach (string subKeyName in key.GetSubKeyNames())
             {
-                DeleteAllSubKeys(key.OpenSubKey(subKeyName));
+                using (var subKey = key.OpenSubKey(subKeyName, true))
+                {
+                    DeleteAllSubKeys(subKey);
+                }
                 key.DeleteSubKey(subKeyName);
             }
         }
@@ -202,7 +205,7 @@ namespace ZenteNor.Classes
                 GeneralFunctions.WriteToLogFile(string.Format("Looking at {0} for a subkey {1}, and expecting {2}",
                                                               regkey, subkey, expectedValue), true);
                 //Opening the registry key
-                var rk = regkey.OpenSubKey(subkey, false);
+                using (var rk = regkey.OpenSubKey(subkey, false))
                 //if essence key found.
                 if (rk != null)
                 {

@@ -76,7 +76,7 @@ namespace ZenteNor.Classes
             {
                 var request = (HttpWebRequest)WebRequest.Create(uri);
                 request.Timeout = 5000;
-                var response = (HttpWebResponse)request.GetResponse();
+                using (var response = (HttpWebResponse)request.GetResponse())
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     var stream = response.GetResponseStream();
@@ -108,7 +108,7 @@ namespace ZenteNor.Classes
                 defaultProxy.Credentials = CredentialCache.DefaultCredentials;
                 request.Proxy = defaultProxy;
 
-                var response = (HttpWebResponse)request.GetResponse();
+                using (var response = (HttpWebResponse)request.GetResponse())
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     var stream = response.GetResponseStream();

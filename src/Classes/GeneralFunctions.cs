@@ -322,7 +322,7 @@ namespace ZenteNor.Classes
             {
                 if (Regex.Match(uninstallstring, "msiexec", RegexOptions.IgnoreCase).Success)
                 {
-                    if (!Regex.Match(uninstallstring, Environment.SystemDirectory, RegexOptions.IgnoreCase).Success)
+                    if (!Regex.Match(uninstallstring, Regex.Escape(Environment.SystemDirectory), RegexOptions.IgnoreCase).Success)
                     {
                         uninstallstring = string.Format(@"{0}\{1}", Environment.SystemDirectory, uninstallstring);
                     }

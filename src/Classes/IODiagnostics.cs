@@ -16,7 +16,7 @@ namespace ZenteNor.Classes
                 try
                 {
                     // Attempt to write.
-                    using (FileStream fs = new FileStream(filename, FileMode.Create))
+                    using (FileStream fs = new FileStream(filename, FileMode.Append))
                     {
                         using (TextWriter tw = new StreamWriter(fs))
                         {

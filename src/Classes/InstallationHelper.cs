@@ -44,7 +44,7 @@ namespace ZenteNor.Classes
                     {
                         if (WaitSeconds != 0)
                         {
-                            p.WaitForExit(WaitSeconds);
+                            p.WaitForExit(WaitSeconds * 1000);
                             result = p.HasExited;
                         }
                         else

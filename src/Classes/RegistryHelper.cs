@@ -31,7 +31,7 @@ namespace ZenteNor.Classes
                     var match = Regex.Match(subkeyNames[i], keynameSearchPattern, RegexOptions.IgnoreCase);
                     if (match.Success)
                     {
-                        RegistryKey subKey = uninstallKeys.OpenSubKey(subkeyNames[i]);
+                        using (RegistryKey subKey = uninstallKeys.OpenSubKey(subkeyNames[i]))
                         if (subKey != null)
                         {
                             string displayName = (string)subKey.GetValue("DisplayName");
@@ -60,7 +60,7 @@ namespace ZenteNor.Classes
                 }
                 else
                 {
-                    RegistryKey subKey = uninstallKeys.OpenSubKey(subkeyNames[i]);
+                    using (RegistryKey subKey = uninstallKeys.OpenSubKey(subkeyNames[i]))
                     if (subKey != null)
                     {
                         string displayName = (string)subKey.GetValue("DisplayName");
