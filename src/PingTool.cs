@@ -107,8 +107,7 @@ namespace ZenteNor
             
 
             // The designer checks radPing, so this first check resolves host names. On failure
-            // Start stays disabled, and the method returns before the worker and timer handlers
-            // below are attached.
+            // Start stays disabled until the targets are changed to ones that resolve.
             if (!HostsReachableForThisTest())
             {
                 string CannotContinue = Resources.PingTestsFormCannotResolveDNS;
@@ -116,7 +115,6 @@ namespace ZenteNor
                 GeneralFunctions.WriteToLogFile(string.Format(CannotContinue, GeneralFunctions.FilenamePingTest), true);
                 GeneralFunctions.WritePingResult(string.Format(CannotContinue, GeneralFunctions.FilenamePingTest), _logFileLocation);
                 MessageBox.Show(string.Format(CannotContinue, GeneralFunctions.FilenamePingTest));
-                return;
             }
             else
             {
@@ -141,6 +139,10 @@ namespace ZenteNor
             _bgdRemoteHttpPing.DoWork += _bgdRemoteHttpPing_DoWork;
 
             _bgdTracert.DoWork += _bgdTracert_DoWork;
+
+            _downloadClient.DownloadProgressChanged += _downloadClient_DownloadProgressChanged;
+            _downloadClient.DownloadFileCompleted += _downloadClient_DownloadFileCompleted;
+            _bgdWorkerUpload.DoWork += _bgdWorkerUpload_DoWork;
         }
 
         void _bgdRemoteHttpPing_DoWork(object sender, DoWorkEventArgs e)
@@ -211,7 +213,8 @@ namespace ZenteNor
                 {
                     var response = (HttpWebResponse)ex.Response;
                     GeneralFunctions.WritePingResult(string.Format("Error during request: WebException: RemoteURL={0}, Error Message={1}, Error={2}, StatusCode={3}:{4}", quadenexRequest.Uri, ex.Message, ex, (int)response.StatusCode, response.StatusCode), _logFileLocation);
-                    statusCode = response.StatusCode;                    
+                    statusCode = response.StatusCode;
+                    response.Close();
                 }
             }
             catch (Exception ex)
@@ -238,7 +241,11 @@ namespace ZenteNor
 
         void _bgdPingtoolConsolidatorRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            
+            // A Start that came while this worker was ending left it to go on with the new workers.
+            if (_bgdQuadenexPing.IsBusy || _bgdRemotePing.IsBusy || _bgdRemoteHttpPing.IsBusy || _bgdQuadenexHttpPing.IsBusy)
+            {
+                _bgdPingtoolConsolidator.RunWorkerAsync();
+            }
         }
 
         void _tmrCountDown_Tick(object sender, EventArgs e)
@@ -302,8 +309,8 @@ namespace ZenteNor
                 // still in progress is not written before the other target's result for it
                 // arrives. At 12:00:05.400, difDate is 12:00:05, so only results up to 12:00:04
                 // qualify.
-                quadenexResults.AddRange(_quadenexRequestsResults.FindAll(r => (r.PingDateTime < difDate)));
-		        remoteResults.AddRange(_remoteRequestsResults.FindAll(r =>r.PingDateTime <difDate));
+                lock (_quadenexRequestsResults) quadenexResults.AddRange(_quadenexRequestsResults.FindAll(r => (r.PingDateTime < difDate)));
+		        lock (_remoteRequestsResults) remoteResults.AddRange(_remoteRequestsResults.FindAll(r =>r.PingDateTime <difDate));
 
                 quadenexResults.Sort((a, b) => a.PingDateTime.CompareTo(b.PingDateTime));
 		        remoteResults.Sort((a, b) => a.PingDateTime.CompareTo(b.PingDateTime));
@@ -342,7 +349,7 @@ namespace ZenteNor
                         // such as "200:OK".
                         pingResultString[1] = radPing.Checked ? remoteResult.RemoteAddress : remoteResult.Message;
 		                pingResultString[2] = remoteResult.ResponseTime.ToString(CultureInfo.InvariantCulture);
-                        _remoteRequestsResults.Remove(remoteResult);
+                        lock (_remoteRequestsResults) _remoteRequestsResults.Remove(remoteResult);
 		            }
 		            else
 		            {
@@ -355,7 +362,7 @@ namespace ZenteNor
 		            {
                         pingResultString[3] = radPing.Checked? quadenexResult.RemoteAddress : quadenexResult.Message;
                         pingResultString[4] = quadenexResult.ResponseTime.ToString(CultureInfo.InvariantCulture);
-		                _quadenexRequestsResults.Remove(quadenexResult);
+		                lock (_quadenexRequestsResults) _quadenexRequestsResults.Remove(quadenexResult);
 		            }
 		            else
 		            {
@@ -423,8 +430,8 @@ namespace ZenteNor
             else
             {
                 // Start threads = pings
-                _quadenexRequestsResults.Clear();
-                _remoteRequestsResults.Clear();
+                lock (_quadenexRequestsResults) _quadenexRequestsResults.Clear();
+                lock (_remoteRequestsResults) _remoteRequestsResults.Clear();
                 lstPingResults.Items.Clear();
                 
                 _countDownStarter = int.Parse(ConfigurationHelper.GetConfigValue("PingTestsRecommendedRunningTime"));
@@ -455,8 +462,12 @@ namespace ZenteNor
 
                 // Started after the ping workers because RunWorkerAsync marks them busy at once,
                 // so the IsBusy loop does not end on its first check. The consolidator stops by
-                // itself once all four ping workers are idle.
-                _bgdPingtoolConsolidator.RunWorkerAsync();
+                // itself once all four ping workers are idle; one that has not ended yet goes on
+                // with the new workers, or is started again when it ends.
+                if (!_bgdPingtoolConsolidator.IsBusy)
+                {
+                    _bgdPingtoolConsolidator.RunWorkerAsync();
+                }
 
                 _tmrCountDown.Enabled = true;
                 _tmrCountDown.Start();
@@ -503,6 +514,7 @@ namespace ZenteNor
             // At most one result per address and second is kept. With a 500 ms sleep a worker can
             // finish two requests in one second; the second is dropped, so each row pairs single
             // results.
+            lock (results)
             if (results.Find(p => Equals(p.RemoteAddress, result.RemoteAddress) && (p.PingDateTime == result.PingDateTime)) == null)
             {
                 results.Add(result);
@@ -556,9 +568,6 @@ namespace ZenteNor
                                     Application.StartupPath + "\\" : Application.StartupPath;
 
                 var downloadedFileLocation = startupPath + "10MB.dat";
-
-                _downloadClient.DownloadProgressChanged += _downloadClient_DownloadProgressChanged;
-                _downloadClient.DownloadFileCompleted += _downloadClient_DownloadFileCompleted;
 
                 if (ConfigurationHelper.ProxyUsed)
                 {
@@ -634,7 +643,6 @@ namespace ZenteNor
                 // The upload test is chained here, so it runs only after a successful download.
                 if (!_bgdWorkerUpload.IsBusy)
                 {
-                    _bgdWorkerUpload.DoWork += _bgdWorkerUpload_DoWork;
                     _bgdWorkerUpload.RunWorkerAsync();
                 }
             }
@@ -788,10 +796,10 @@ namespace ZenteNor
         private QuadenexRequestResult DoPing(IPAddress remoteAddress)
         {
             var pingOptions = new PingOptions(125, true);
-            var pingSender = new Ping();
             var bytes = new byte[32];
             var pingResult = new QuadenexRequestResult();
 
+            using (var pingSender = new Ping())
             try
             {
                 var pingReply = pingSender.Send(remoteAddress, 5000, bytes, pingOptions);
@@ -853,15 +861,24 @@ namespace ZenteNor
                 if (radPing.Checked)
                 {
                     // ICMP mode keeps host names. HTTP mode needs the text to parse as an absolute
-                    // URI, or the Uri constructor throws.
+                    // URI, or the targets stay editable.
                     _remotePingTarget = txtRemoteHost.Text;
                     _quadenexPingTarget = txtQuadenexHost.Text;
                     
                 }
                 else
                 {
-                    _remoteHttpTarget.Uri = new Uri(txtRemoteHost.Text);
-                    _quadenexHttpTarget.Uri = new Uri(txtQuadenexHost.Text);
+                    try
+                    {
+                        _remoteHttpTarget.Uri = new Uri(txtRemoteHost.Text);
+                        _quadenexHttpTarget.Uri = new Uri(txtQuadenexHost.Text);
+                    }
+                    catch (UriFormatException ex)
+                    {
+                        GeneralFunctions.WritePingResult(string.Format("ERROR Not a URL: {0}", ex), _logFileLocation);
+                        MessageBox.Show(string.Format(Resources.PingTestsFormCannotResolveDNS, GeneralFunctions.FilenamePingTest));
+                        return;
+                    }
                 }
 
                 if (!HostsReachableForThisTest())

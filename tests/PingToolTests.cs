@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using ZenteNor.Classes;
@@ -24,6 +26,13 @@ namespace ZenteNor.Tests
             var pingTool = Ui.Form<PingTool>();
             Ui.Click(pingTool, "radHttpPing");
             Ui.Until(() => Ui.Text(pingTool, "txtRemoteHost") == "http://127.0.0.1:8765/remote.html" && Ui.On(pingTool, () => Ui.Control<Button>(pingTool, "btnStartStop").Enabled), "HTTP mode");
+            Ui.Click(pingTool, "btnChangeTargets");
+            Ui.Until(() => Ui.Text(pingTool, "btnChangeTargets") == Resources.PingTestsFormResolveTargetHostnames, "editable targets");
+            Ui.SetText(pingTool, "txtRemoteHost", "127.0.0.1");
+            Ui.Click(pingTool, "btnChangeTargets");
+            Assert.Equal(string.Format(Resources.PingTestsFormCannotResolveDNS, GeneralFunctions.FilenamePingTest), Ui.Answer("OK"));
+            Ui.SetText(pingTool, "txtRemoteHost", "http://127.0.0.1:8765/remote.html");
+            Ui.Click(pingTool, "btnChangeTargets");
             Ui.Click(pingTool, "btnStartStop");
 
             var row = Ui.Until(() => Ui.Rows(pingTool, "lstPingResults").FirstOrDefault(r => r[1] != "-" && r[3] != "-"), "a paired row");
@@ -36,24 +45,34 @@ namespace ZenteNor.Tests
         }
 
         [Fact]
-        public void ChangedTargetsThatDoNotResolveKeepStartDisabled()
+        public void TargetsThatDoNotResolveKeepStartDisabledUntilTheyAreChanged()
         {
-            var closed = Ui.Show(() => new PingTool());
-            var pingTool = Ui.Form<PingTool>();
-            var start = Ui.Control<Button>(pingTool, "btnStartStop");
-            Ui.Click(pingTool, "btnChangeTargets");
-            Ui.Until(() => Ui.Text(pingTool, "btnChangeTargets") == Resources.PingTestsFormResolveTargetHostnames, "editable targets");
-            Ui.SetText(pingTool, "txtRemoteHost", "no-such-host.invalid");
-            Ui.Click(pingTool, "btnChangeTargets");
-            Assert.Equal(string.Format(Resources.PingTestsFormCannotResolveDNS, GeneralFunctions.FilenamePingTest), Ui.Answer("OK"));
-            Assert.False(Ui.On(start, () => start.Enabled));
+            _fixture.ServeSettings(ProgramFixture.Setting("PingTestsURLsToTest", "no-such-host.invalid;localhost"));
+            try
+            {
+                var closed = Ui.Show(() => new PingTool());
+                Assert.Equal(string.Format(Resources.PingTestsFormCannotResolveDNS, GeneralFunctions.FilenamePingTest), Ui.Answer("OK"));
+                var pingTool = Ui.Form<PingTool>();
+                var start = Ui.Control<Button>(pingTool, "btnStartStop");
+                Assert.False(Ui.On(start, () => start.Enabled));
+                Ui.Click(pingTool, "btnChangeTargets");
+                Ui.Until(() => Ui.Text(pingTool, "btnChangeTargets") == Resources.PingTestsFormResolveTargetHostnames, "editable targets");
+                Ui.Click(pingTool, "btnChangeTargets");
+                Assert.Equal(string.Format(Resources.PingTestsFormCannotResolveDNS, GeneralFunctions.FilenamePingTest), Ui.Answer("OK"));
+                Assert.False(Ui.On(start, () => start.Enabled));
 
-            Ui.SetText(pingTool, "txtRemoteHost", "localhost");
-            Ui.Click(pingTool, "btnChangeTargets");
-            Ui.Until(() => Ui.On(start, () => start.Enabled), "Start after the targets resolve");
-            Ui.Click(pingTool, "btnExit");
-            Ui.Answer("No");
-            Assert.True(closed.WaitOne(10000));
+                Ui.SetText(pingTool, "txtRemoteHost", "localhost");
+                Ui.Click(pingTool, "btnChangeTargets");
+                Ui.Click(pingTool, "btnStartStop");
+                Ui.Until(() => Ui.Rows(pingTool, "lstPingResults").FirstOrDefault(r => r[1] != "-" && r[3] != "-"), "a paired row");
+                Ui.Click(pingTool, "btnStartStop");
+                Ui.ExitPingForm(pingTool);
+                Assert.True(closed.WaitOne(10000));
+            }
+            finally
+            {
+                _fixture.ServeSettings();
+            }
         }
 
         [Fact]
@@ -63,8 +82,20 @@ namespace ZenteNor.Tests
             var pingTool = Ui.Form<PingTool>();
             Ui.Click(pingTool, "btnStartStop");
 
-            var download = Ui.Until(() => Ui.Text(pingTool, "lblDownloadSpeed").StartsWith("Download completed") ? Ui.Text(pingTool, "lblDownloadSpeed") : null, "the download speed");
-            var upload = Ui.Until(() => Ui.Text(pingTool, "lblUploadSpeed").StartsWith("Upload completed") ? Ui.Text(pingTool, "lblUploadSpeed") : null, "the upload speed");
+            Ui.Until(() => Ui.Text(pingTool, "lblUploadSpeed").StartsWith("Upload completed"), "the upload speed");
+            Ui.Click(pingTool, "btnStartStop");
+
+            // A second start measures each speed once more, and once only.
+            Thread.Sleep(3000);
+            var logged = File.ReadAllText(GeneralFunctions.Filename).Length;
+            Ui.Click(pingTool, "btnStartStop");
+            Ui.Until(() => File.ReadAllText(GeneralFunctions.Filename).Substring(logged).Contains("Upload completed"), "the second upload");
+            Thread.Sleep(1000);
+            var secondRun = File.ReadAllText(GeneralFunctions.Filename).Substring(logged);
+            Assert.Single(Regex.Matches(secondRun, "Download completed"));
+            Assert.Single(Regex.Matches(secondRun, "Upload completed"));
+            var download = Ui.Text(pingTool, "lblDownloadSpeed");
+            var upload = Ui.Text(pingTool, "lblUploadSpeed");
             Ui.Click(pingTool, "btnStartStop");
             Ui.ExitPingForm(pingTool);
             Assert.True(closed.WaitOne(10000));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Xml.Linq;
 using StandIn;
 using Xunit;
 using ZenteNor.Classes;
@@ -18,6 +19,9 @@ namespace ZenteNor.Tests
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "diagtool-tests-" + Guid.NewGuid().ToString("N"));
         public readonly WebSite Site;
 
+        private static readonly string SettingsFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "site", "DiagToolSettings.xml");
+        private readonly string _siteSettings = File.ReadAllText(SettingsFile);
+
         public ProgramFixture()
         {
             Directory.CreateDirectory(Folder);
@@ -32,8 +36,26 @@ namespace ZenteNor.Tests
             get { return Path.Combine(Folder, "incidents"); }
         }
 
+        /// <summary>
+        /// Serves these settings beside the site's own and reads them as a start of the program
+        /// does; with none, the site's own settings alone.
+        /// </summary>
+        public void ServeSettings(params XElement[] settings)
+        {
+            var xml = XDocument.Parse(_siteSettings);
+            xml.Root.Add(settings);
+            xml.Save(SettingsFile);
+            ConfigurationHelper.ReadConfigValueFromWebSource();
+        }
+
+        public static XElement Setting(string name, string value)
+        {
+            return new XElement("setting", new XAttribute("Name", name), value);
+        }
+
         public void Dispose()
         {
+            File.WriteAllText(SettingsFile, _siteSettings);
             Site.Dispose();
             Directory.Delete(Folder, true);
         }
