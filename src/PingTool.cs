@@ -757,7 +757,9 @@ namespace ZenteNor
                 // Example: 5,242,880 of 10,485,760 bytes gives 50.
                 var percentageComplete = (bytesIn / totalSize) * 100;
 
-                barDownload.Value = int.Parse(Math.Truncate(percentageComplete).ToString(CultureInfo.InvariantCulture));
+                // A server that sends no content length gives a total of -1, and no percentage.
+                if (totalSize > 0)
+                    barDownload.Value = int.Parse(Math.Truncate(percentageComplete).ToString(CultureInfo.InvariantCulture));
 
                 try
                 {

@@ -1,10 +1,12 @@
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using ZenteNor.Classes;
+using ZenteNor.FormsCitrix;
 using ZenteNor.Properties;
 
 namespace ZenteNor.Tests
@@ -123,6 +125,64 @@ namespace ZenteNor.Tests
             finally
             {
                 _fixture.Site.Password = ProgramFixture.Password;
+            }
+        }
+
+        [Fact]
+        public void ADownloadOfUnknownLengthIsMeasuredInBothPingForms()
+        {
+            using (var server = new HttpListener())
+            {
+                server.Prefixes.Add("http://127.0.0.1:8766/");
+                server.Start();
+                // Sends the file in chunks, with no content length and over four seconds.
+                new Thread(() =>
+                {
+                    try
+                    {
+                        while (true)
+                        {
+                            var response = server.GetContext().Response;
+                            response.SendChunked = true;
+                            for (var chunk = 0; chunk < 8; chunk++)
+                            {
+                                response.OutputStream.Write(new byte[128 * 1024], 0, 128 * 1024);
+                                Thread.Sleep(500);
+                            }
+                            response.Close();
+                        }
+                    }
+                    catch (HttpListenerException)
+                    {
+                    }
+                }) { IsBackground = true }.Start();
+                _fixture.ServeSettings(ProgramFixture.Setting("PingTestsDownloadSpeedFileLocation", "http://127.0.0.1:8766/10MB.dat"));
+                try
+                {
+                    var closed = Ui.Show(() => new PingTool());
+                    var pingTool = Ui.Form<PingTool>();
+                    Ui.Click(pingTool, "btnStartStop");
+                    Ui.Until(() => Ui.Text(pingTool, "lblDownloadSpeed").StartsWith("Downloading at"), "the download speed so far");
+                    Ui.Until(() => Ui.Text(pingTool, "lblDownloadSpeed").StartsWith("Download completed"), "the download speed");
+                    Ui.Click(pingTool, "btnStartStop");
+                    Ui.ExitPingForm(pingTool);
+                    Assert.True(closed.WaitOne(10000));
+
+                    Program.ChecksForCitrix = true;
+                    closed = Ui.Show(() => new PingTests());
+                    var pingTests = Ui.Form<PingTests>();
+                    Ui.Click(pingTests, "btnStartStop");
+                    Ui.Until(() => Ui.Text(pingTests, "lblDownloadSpeed").StartsWith("Downloading at"), "the download speed so far");
+                    Ui.Until(() => Ui.Text(pingTests, "lblDownloadSpeed").StartsWith("Download completed"), "the download speed");
+                    Ui.Click(pingTests, "btnStartStop");
+                    Ui.Answer("Yes");
+                    Ui.ExitPingForm(pingTests);
+                    Assert.True(closed.WaitOne(10000));
+                }
+                finally
+                {
+                    _fixture.ServeSettings();
+                }
             }
         }
 

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -55,8 +56,12 @@ namespace ZenteNor.Tests
 
             var rows = Ui.Rows(pingTests, "lstGoogleResults").Length;
             Thread.Sleep(3000); // the stopped round ends first
+            var logged = File.ReadAllText(GeneralFunctions.Filename).Length;
             Ui.Click(pingTests, "btnStartStop");
             Ui.Until(() => Ui.Rows(pingTests, "lstGoogleResults").Length > rows + 1, "rows after resuming");
+            Ui.Until(() => File.ReadAllText(GeneralFunctions.Filename).Substring(logged).Contains("Upload completed"), "the upload test after resuming");
+            Thread.Sleep(1000);
+            Assert.Single(Regex.Matches(File.ReadAllText(GeneralFunctions.Filename).Substring(logged), "Download completed"));
             Ui.Click(pingTests, "btnStartStop");
             Ui.Answer("Yes");
             Ui.ExitPingForm(pingTests);

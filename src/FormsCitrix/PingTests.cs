@@ -61,6 +61,8 @@ namespace ZenteNor.FormsCitrix
         public PingTests()
         {
             InitializeComponent();
+            _downloadClient.DownloadProgressChanged += client_DownloadProgressChanged;
+            _downloadClient.DownloadFileCompleted += client_DownloadFileCompleted;
         }
 
         private void Form1_Load(object sender, EventArgs e)
@@ -137,11 +139,11 @@ namespace ZenteNor.FormsCitrix
             // Both hosts must resolve, or none of the tests run.
             if (_googleIp == null || _sslProxyIp == null)
             {
-                tmrCountDown.Enabled = false;
+                BeginInvoke(new MethodInvoker(() => { tmrCountDown.Enabled = false; }));
                 GeneralFunctions.WriteToLogFile(string.Format(Resources.PingTestsFormCannotResolveDNS, GeneralFunctions.FilenamePingTest), true);
                 GeneralFunctions.WriteToPingResulstLogFile(string.Format(Resources.PingTestsFormCannotResolveDNS, GeneralFunctions.FilenamePingTest), true);
                 MessageBox.Show(string.Format(Resources.PingTestsFormCannotResolveDNS, GeneralFunctions.FilenamePingTest));
-                btnExit.Enabled = true;
+                BeginInvoke(new MethodInvoker(() => { btnExit.Enabled = true; }));
                 return;
             }
 
@@ -269,8 +271,6 @@ namespace ZenteNor.FormsCitrix
 
 
 
-                _downloadClient.DownloadProgressChanged += client_DownloadProgressChanged;
-                _downloadClient.DownloadFileCompleted += client_DownloadFileCompleted;
                 if (ConfigurationHelper.ProxyUsed)
                 {
                     IWebProxy myProxy = WebRequest.DefaultWebProxy;
@@ -299,7 +299,9 @@ namespace ZenteNor.FormsCitrix
                 var max = double.Parse(e.TotalBytesToReceive.ToString(CultureInfo.InvariantCulture));
                 _totalDownloadBytes = int.Parse(max.ToString(CultureInfo.InvariantCulture));
                 var percentage = (vals / max) * 100;
-                progressBar2.Value = int.Parse(Math.Truncate(percentage).ToString(CultureInfo.InvariantCulture));
+                // A server that sends no content length gives a total of -1, and no percentage.
+                if (max > 0)
+                    progressBar2.Value = int.Parse(Math.Truncate(percentage).ToString(CultureInfo.InvariantCulture));
 
                 try
                 {
@@ -415,12 +417,12 @@ namespace ZenteNor.FormsCitrix
             // TTL 125 with don't-fragment set, and a 32-byte zero buffer, so every reply row shows
             // 32 bytes.
             var options = new PingOptions(125, true);
-            var pingSender = new Ping();
             var buffer = new byte[32]; //default windows ping pack 32 Bytes
             // One cell per list-view column: address, bytes, time and TTL. Failure rows fill only
             // the first cell.
             var arrResult = new string[4];
 
+            using (var pingSender = new Ping())
             try
             {
                 var reply = pingSender.Send(target, timeout, buffer, options);

@@ -56,8 +56,8 @@ namespace ZenteNor.FormsCitrix
             lstPrinters.Enabled = false;
             lstPrinters.Items.Clear();
 
-            var query = new ManagementObjectSearcher("SELECT * from Win32_Printer");
-            ManagementObjectCollection queryCollection = query.Get();
+            using (var query = new ManagementObjectSearcher("SELECT * from Win32_Printer"))
+            using (ManagementObjectCollection queryCollection = query.Get())
             foreach (ManagementObject mo in queryCollection)
             {
                 // Order must match the designer columns: name, driver, network, APF. The selection
@@ -76,10 +76,8 @@ namespace ZenteNor.FormsCitrix
 
                 var item = new ListViewItem(printerElement);
                 lstPrinters.Items.Add(item);
+                mo.Dispose();
             }
-
-            queryCollection.Dispose();
-            query.Dispose();
 
             lstPrinters.Enabled = true;
             lstPrinters.SelectedIndices.Clear();
@@ -107,9 +105,10 @@ namespace ZenteNor.FormsCitrix
                 // WQL string literals use backslash escapes, so backslashes are doubled before
                 // quotes are escaped. The reverse order would double the backslash added for the
                 // quote. Example: \\srv\P's becomes \\\\srv\\P\'s.
-                var query = new ManagementObjectSearcher(string.Format("SELECT * from Win32_Printer WHERE Name = '{0}'",
-                                                                       printerName.Replace("\\", "\\\\").Replace("'", "\\'")));
-                foreach (ManagementObject queryObj in query.Get())
+                using (var query = new ManagementObjectSearcher(string.Format("SELECT * from Win32_Printer WHERE Name = '{0}'",
+                                                                       printerName.Replace("\\", "\\\\").Replace("'", "\\'"))))
+                using (var printers = query.Get())
+                foreach (ManagementObject queryObj in printers)
                 {
                     // This flips the value read from WMI now, not the state shown in the list. Put
                     // writes the change back to the printer.
@@ -119,6 +118,7 @@ namespace ZenteNor.FormsCitrix
                         queryObj.SetPropertyValue("RawOnly", "True");
 
                     queryObj.Put();
+                    queryObj.Dispose();
                 }
 
                 lblMessage.ForeColor = System.Drawing.Color.Green;

@@ -157,13 +157,14 @@ namespace ZenteNor.FormsCitrix
 			{
 				GeneralFunctions.WriteToLogFile( String.Format( "Error trying to Upload Logfiles\r\nERROR={0}", evw ), true );
 				MessageBox.Show( String.Format( Properties.Resources.UploadLogsUploadFailed, GeneralFunctions.Filename ) );
+				EnableInputForRetry( );
+				btnExit.Enabled = true;
 			}
 		}
 
 		private String GenerateTicketInfo( )
 		{
 			String ticketInfo = "Username: " + this.txtUserName.Text + "\r\n" +
-								"Password: " + this.txtPassWord.Text + "\r\n" +
 								"Name: " + this.txtName.Text + "\r\n" +
 								"Telephone: " + this.txtTelephone.Text + "\r\n" +
 								"Email: " + this.txtEmail.Text + "\r\n" +
@@ -185,10 +186,23 @@ namespace ZenteNor.FormsCitrix
 			{
 				GeneralFunctions.WriteToLogFile( "Error trying to Upload Logfiles\r\nERROR=" + ( e.Error != null ? e.Error.ToString( ) : e.Result ), true );
 				MessageBox.Show( String.Format( Properties.Resources.UploadLogsUploadFailed, GeneralFunctions.Filename ) );
-				btnSearchScreenshot.Enabled = true;
-				btnUpload.Enabled = true;
+				EnableInputForRetry( );
 			}
 			btnExit.Enabled = true;
+			( ( Service1 )sender ).Dispose( );
+		}
+
+		private void EnableInputForRetry( )
+		{
+			btnSearchScreenshot.Enabled = true;
+			btnUpload.Enabled = true;
+			foreach( Control c in this.Controls )
+			{
+				if( c.Name.Substring( 0, 3 ) == "txt" )
+				{
+					c.Enabled = true;
+				}
+			}
 		}
 
 		private void btnSearchScreenshot_Click( object sender, EventArgs e )
